@@ -19,8 +19,8 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         /// </summary>
         private ArrayList _deviceCollection;
         /// <summary>
-        /// Copied onto each element when it is added through Add, so entries refer back to the
-        /// owning TClock.
+        /// Copied onto each element when it is added through Add or Insert, so entries refer back
+        /// to the owning TClock.
         /// </summary>
         private TClock _owner;
 
@@ -313,7 +313,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             }
 
             int index;
-            if (value.GetType().Equals(typeof(ITClockSynchronizableDevice)))
+            if (value is ITClockSynchronizableDevice)
             {
                 index = Add(value as ITClockSynchronizableDevice);
             }
@@ -408,7 +408,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 throw ExceptionBuilderBase.ArgumentNull("value");
             }
 
-            if (value.GetType().Equals(typeof(ITClockSynchronizableDevice))) { this.Remove(value as ITClockSynchronizableDevice); }
+            if (value is ITClockSynchronizableDevice) { this.Remove(value as ITClockSynchronizableDevice); }
 
             else if (value.GetType().Equals(typeof(DeviceToSynchronize))) { this.Remove(value as DeviceToSynchronize); }
 
@@ -465,7 +465,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             bool contains = false;
             if (value != null)
             {
-                if (value.GetType().Equals(typeof(ITClockSynchronizableDevice)))
+                if (value is ITClockSynchronizableDevice)
                 {
                     contains = Contains(value as ITClockSynchronizableDevice);
                 }
@@ -650,7 +650,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             int indexOfDevice = -1;
             if (value != null)
             {
-                if (value.GetType().Equals(typeof(ITClockSynchronizableDevice)))
+                if (value is ITClockSynchronizableDevice)
                 {
                     indexOfDevice = GetIndexOfDevice(value as ITClockSynchronizableDevice);
                 }
@@ -692,15 +692,13 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 throw ExceptionBuilderBase.ArgumentNull("value");
             }
 
-            if (value.GetType() == typeof(DeviceToSynchronize)) { _deviceCollection.Insert(index, (value as DeviceToSynchronize)); }
+            if (value.GetType() == typeof(DeviceToSynchronize)) { this.Insert(index, (value as DeviceToSynchronize)); }
 
-            else if (value.GetType() == typeof(ITClockSynchronizableDevice))
+            else if (value is ITClockSynchronizableDevice)
             {
                 // The device is wrapped and given this collection's owner before it is placed in
                 // the list.
-                DeviceToSynchronize deviceToInsert = new DeviceToSynchronize(value as ITClockSynchronizableDevice);
-                deviceToInsert.Owner = Owner;
-                _deviceCollection.Insert(index, deviceToInsert);
+                this.Insert(index, value as ITClockSynchronizableDevice);
             }
 
             else throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription("Argument is not valid"));
@@ -719,7 +717,11 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
 
             this.CheckCanInsert(index);
 
+            // As in Add, the element takes this collection's owner before it is stored.
+            deviceToSynchronize.Owner = Owner;
             _deviceCollection.Insert(index, deviceToSynchronize);
+
+            this.OnCollectionChanged();
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -734,7 +736,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             this.CheckCanInsert(index);
 
             // A new wrapper is created around the device and inserted at the given position.
-            _deviceCollection.Insert(index, new DeviceToSynchronize(device));
+            this.Insert(index, new DeviceToSynchronize(device));
         }
 
         bool IList.IsReadOnly
