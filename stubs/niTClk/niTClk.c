@@ -164,9 +164,19 @@ static int32_t checkState(uint32_t count, const uint32_t *sessions, enum state r
     return status;
 }
 
-static double period(struct session *session)
+static int32_t checkMinTime(double minTime)
 {
-    return findAttribute(session, "", ATTRIBUTE_TCLK_ACTUAL_PERIOD)->real64;
+    if (!(minTime >= 0))
+    {
+        return report(ERROR_INVALID_VALUE, "The minimum time %g s is negative.", minTime);
+    }
+    return 0;
+}
+
+/* The session's TClk actual period, to read or to change. */
+static double *period(struct session *session)
+{
+    return &findAttribute(session, "", ATTRIBUTE_TCLK_ACTUAL_PERIOD)->real64;
 }
 
 /* Gives each session a TClk period of minTime, or of the shortest period when minTime is shorter.
@@ -177,20 +187,20 @@ static int32_t synchronize(uint32_t count, const uint32_t *sessions, double minT
     struct session *session;
     double newPeriod = minTime > MIN_TCLK_PERIOD ? minTime : MIN_TCLK_PERIOD;
     int32_t status = checkSessions(count, sessions);
+    if (status == 0)
+    {
+        status = checkMinTime(minTime);
+    }
     if (status != 0)
     {
         return status;
-    }
-    if (!(minTime >= 0))
-    {
-        return report(ERROR_INVALID_VALUE, "The minimum time %g s is negative.", minTime);
     }
     for (i = 0; i < count; i++)
     {
         session = findSession(sessions[i]);
         if (!(keepSynchronized && isSynchronized(session)))
         {
-            findAttribute(session, "", ATTRIBUTE_TCLK_ACTUAL_PERIOD)->real64 = newPeriod;
+            *period(session) = newPeriod;
         }
         session->state = SYNCHRONIZED;
     }
@@ -207,14 +217,14 @@ static int32_t adjust(uint32_t count, const uint32_t *sessions, double adjustmen
     int32_t status = checkSynchronized(count, sessions);
     for (i = 0; status == 0 && i < count; i++)
     {
-        if (!(period(findSession(sessions[i])) + adjustment > 0))
+        if (!(*period(findSession(sessions[i])) + adjustment > 0))
         {
             status = report(ERROR_INVALID_VALUE, "The adjustment %g s leaves session %u with no TClk period.", adjustment, sessions[i]);
         }
     }
     for (i = 0; status == 0 && i < count; i++)
     {
-        findAttribute(findSession(sessions[i]), "", ATTRIBUTE_TCLK_ACTUAL_PERIOD)->real64 += adjustment;
+        *period(findSession(sessions[i])) += adjustment;
     }
     return status;
 }
@@ -274,9 +284,9 @@ int32_t niTClk_SetupForSyncPulseSenderSynchronize(uint32_t sessionCount, const u
 {
     uint32_t i;
     int32_t status = checkSessions(sessionCount, sessions);
-    if (status == 0 && !(minTime >= 0))
+    if (status == 0)
     {
-        status = report(ERROR_INVALID_VALUE, "The minimum time %g s is negative.", minTime);
+        status = checkMinTime(minTime);
     }
     for (i = 0; status == 0 && i < sessionCount; i++)
     {
@@ -289,9 +299,9 @@ int32_t niTClk_SynchronizeToSyncPulseSender(uint32_t sessionCount, const uint32_
 {
     uint32_t i;
     int32_t status = checkState(sessionCount, sessions, SETUP_FOR_SENDER, "SynchronizeToSyncPulseSender");
-    if (status == 0 && !(minTime >= 0))
+    if (status == 0)
     {
-        status = report(ERROR_INVALID_VALUE, "The minimum time %g s is negative.", minTime);
+        status = checkMinTime(minTime);
     }
     for (i = 0; status == 0 && i < sessionCount; i++)
     {
@@ -441,7 +451,7 @@ int32_t niTClk_GetTClkMeasurementForExternalSyncPulse(uint32_t session, double *
     if (status == 0)
     {
         state = findSession(session);
-        *measurement = fmod(findAttribute(state, "", ATTRIBUTE_SAMPLE_CLOCK_DELAY)->real64, period(state));
+        *measurement = fmod(findAttribute(state, "", ATTRIBUTE_SAMPLE_CLOCK_DELAY)->real64, *period(state));
     }
     return status;
 }
@@ -483,13 +493,13 @@ int32_t niTClk_GetTClkDriftInPPM(uint32_t sessionCount, const uint32_t *sessions
     double current;
     int32_t status = checkSynchronized(sessionCount, sessions);
     *maxTClkDriftInPPM = 0;
-    if (status == 0 && !(minTime >= 0))
+    if (status == 0)
     {
-        status = report(ERROR_INVALID_VALUE, "The minimum time %g s is negative.", minTime);
+        status = checkMinTime(minTime);
     }
     for (i = 0; status == 0 && i < sessionCount; i++)
     {
-        current = period(findSession(sessions[i]));
+        current = *period(findSession(sessions[i]));
         shortest = i == 0 || current < shortest ? current : shortest;
         longest = i == 0 || current > longest ? current : longest;
     }
