@@ -133,10 +133,13 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices.I
         internal string GetStringAttribute(HandleRef session, string channelName, int attribute)
         {
             // Two-pass read: a null buffer with size zero makes the native call return the
-            // required length, which CheckForError then sees as a non-negative status and lets
-            // through.
+            // required length; only a negative result is an error and goes to CheckForError, so
+            // the length is not reported as a warning.
             int bufferSize = NativeMethods.GetAttributeViString(GetHandleValue(session), channelName, attribute, 0, null);
-            CheckForError(bufferSize);
+            if (bufferSize < 0)
+            {
+                CheckForError(bufferSize);
+            }
             // The builder capacity is the size reported by the first call, so the second call can
             // write the whole value.
             StringBuilder attributeValue = new StringBuilder(bufferSize);

@@ -196,17 +196,24 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices.T
             TextWriterTraceListener listener = new TextWriterTraceListener(output);
             Trace.Listeners.Add(listener);
             TClock tClock = new TClock(new TestDevice());
+            string warnings;
             try
             {
                 tClock.Synchronize(Seconds(1e-9));
+                listener.Flush();
+                warnings = output.ToString();
+                tClock.DevicesToSynchronize[0].SyncPulseSource = "PXI_Trig0";
+                Assert.Equal("PXI_Trig0", tClock.DevicesToSynchronize[0].SyncPulseSource);
             }
             finally
             {
                 Trace.Listeners.Remove(listener);
             }
 
+            // A string read reports no warning of its own.
             listener.Flush();
-            Assert.Contains("coerced", output.ToString());
+            Assert.Contains("coerced", warnings);
+            Assert.Equal(warnings, output.ToString());
             Assert.True(tClock.DevicesToSynchronize[0].TClockActualPeriod > 1e-9);
         }
     }
