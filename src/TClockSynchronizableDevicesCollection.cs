@@ -194,9 +194,9 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         [SecurityCritical]
         public void AddRange(params DeviceToSynchronize[] device)
         {
-            // Every entry is checked against the current contents before anything is added, so a
-            // null or already-present entry throws with the collection unchanged and no
-            // CollectionChanged raised.
+            // Every entry is checked, against the current contents and the earlier entries, before
+            // anything is added, so a null, already-present or repeated entry throws with the
+            // collection unchanged and no CollectionChanged raised.
             if (null == device)
             {
                 throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
@@ -209,7 +209,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                     throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("The DeviceToSynchronize Object in the collection is null, index :" + i));
                 }
 
-                if (this.Contains(device[i]))
+                if (this.Contains(device[i]) || 0 <= Array.FindIndex(device, 0, i, delegate(DeviceToSynchronize other) { return other.Device == device[i].Device; }))
                 {
                     throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
                 }
@@ -275,8 +275,8 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         /// </exception>
         public void AddRange(params ITClockSynchronizableDevice[] device)
         {
-            // Same two-pass pattern as the DeviceToSynchronize overload: a null or already-present
-            // device is rejected before the collection is touched.
+            // Same two-pass pattern as the DeviceToSynchronize overload: a null, already-present or
+            // repeated device is rejected before the collection is touched.
             if (null == device)
             {
                 throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
@@ -289,7 +289,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                     throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("The ITClockSynchronizable Device in the collection is null, index :" + i));
                 }
 
-                if (this.Contains(device[i]))
+                if (this.Contains(device[i]) || 0 <= Array.IndexOf(device, device[i], 0, i))
                 {
                     throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
                 }
@@ -539,8 +539,15 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         [SecuritySafeCritical]
         public override int GetHashCode()
         {
-            // The hash comes from the inner list object, not from the devices it holds.
-            return _deviceCollection.GetHashCode();
+            // The hash combines the devices held, in any order, so collections that compare equal
+            // hash alike.
+            int hash = 0;
+            for (int i = 0; i < _deviceCollection.Count; i++)
+            {
+                hash ^= (_deviceCollection[i] as DeviceToSynchronize).Device.GetHashCode();
+            }
+
+            return hash;
         }
 
         /// <summary>
@@ -716,6 +723,11 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             }
 
             this.CheckCanInsert(index);
+
+            if (this.Contains(deviceToSynchronize))
+            {
+                throw ExceptionBuilderBase.InvalidArgument("deviceToSynchronize", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
+            }
 
             // As in Add, the element takes this collection's owner before it is stored.
             deviceToSynchronize.Owner = Owner;

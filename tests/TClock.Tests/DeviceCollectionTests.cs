@@ -156,7 +156,9 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices.T
             tClock.DevicesToSynchronize.Insert(0, second);
             tClock.DevicesToSynchronize.Insert(1, new DeviceToSynchronize(third));
             ((IList)tClock.DevicesToSynchronize).Insert(3, new DeviceToSynchronize(new TestDevice()));
+            Assert.Throws<ArgumentException>(() => tClock.DevicesToSynchronize.Insert(0, second));
 
+            Assert.Equal(4, tClock.DevicesToSynchronize.Count);
             Assert.Equal(3, changes);
             for (int i = 0; i < tClock.DevicesToSynchronize.Count; i++)
             {
