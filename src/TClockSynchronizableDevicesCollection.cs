@@ -289,7 +289,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                     throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("The ITClockSynchronizable Device in the collection is null, index :" + i));
                 }
 
-                if (this.Contains(device[i]) || 0 <= Array.IndexOf(device, device[i], 0, i))
+                if (this.Contains(device[i]) || 0 <= Array.FindIndex(device, 0, i, delegate(ITClockSynchronizableDevice other) { return other == device[i]; }))
                 {
                     throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
                 }
