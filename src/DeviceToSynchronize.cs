@@ -76,12 +76,12 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 CheckForOwner();
                 // Attribute calls pass an empty channel string, so the value applies to the whole
                 // session rather than to a named channel.
-                return TClockImpl.GetDoubleAttribute(Device.Handle, string.Empty, 11);
+                return TClockImpl.GetDoubleAttribute(Device.Handle, string.Empty, AttributeIds.SampleClockDelay);
             }
             set
             {
                 CheckForOwner();
-                TClockImpl.SetDoubleAttribute(Device.Handle, string.Empty, 11, value);
+                TClockImpl.SetDoubleAttribute(Device.Handle, string.Empty, AttributeIds.SampleClockDelay, value);
             }
         }
 
@@ -93,7 +93,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, 2);
+                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, AttributeIds.ExportedSyncPulseOutputTerminal);
             }
             set
             {
@@ -101,7 +101,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 // Null strings are rejected before reaching the driver; an empty string still
                 // passes through.
                 CheckForNull(value);
-                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, 2, value);
+                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, AttributeIds.ExportedSyncPulseOutputTerminal, value);
             }
         }
 
@@ -113,13 +113,13 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, 10);
+                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, AttributeIds.SyncPulseClockSource);
             }
             set
             {
                 CheckForOwner();
                 CheckForNull(value);
-                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, 10, value);
+                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, AttributeIds.SyncPulseClockSource, value);
             }
         }
 
@@ -131,13 +131,13 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, 1);
+                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, AttributeIds.SyncPulseSource);
             }
             set
             {
                 CheckForOwner();
                 CheckForNull(value);
-                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, 1, value);
+                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, AttributeIds.SyncPulseSource, value);
             }
         }
 
@@ -151,7 +151,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 CheckForOwner();
                 // The driver stores the master as a session handle, and this maps it back to the
                 // device object registered with the same owner.
-                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, 3));
+                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, AttributeIds.StartTriggerMaster));
             }
             set
             {
@@ -164,7 +164,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 {
                     throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
                 }
-                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, 3, value.Handle);
+                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.StartTriggerMaster, value.Handle);
             }
         }
 
@@ -176,7 +176,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, 6));
+                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, AttributeIds.PauseTriggerMaster));
             }
             set
             {
@@ -186,7 +186,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 {
                     throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
                 }
-                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, 6, value.Handle);
+                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.PauseTriggerMaster, value.Handle);
             }
         }
 
@@ -198,7 +198,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, 4));
+                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, AttributeIds.ReferenceTriggerMaster));
             }
             set
             {
@@ -208,7 +208,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 {
                     throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
                 }
-                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, 4, value.Handle);
+                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.ReferenceTriggerMaster, value.Handle);
             }
         }
 
@@ -220,7 +220,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, 16));
+                return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, string.Empty, AttributeIds.SequencerFlagMaster));
             }
             set
             {
@@ -230,7 +230,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 {
                     throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
                 }
-                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, 16, value.Handle);
+                TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.SequencerFlagMaster, value.Handle);
             }
         }
 
@@ -255,7 +255,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return TClockImpl.GetDoubleAttribute(Device.Handle, string.Empty, 8);
+                return TClockImpl.GetDoubleAttribute(Device.Handle, string.Empty, AttributeIds.TClkActualPeriod);
             }
         }
 
@@ -284,13 +284,13 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, 9);
+                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, AttributeIds.ExportedTClkOutputTerminal);
             }
             set
             {
                 CheckForOwner();
                 CheckForNull(value);
-                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, 9, value);
+                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, AttributeIds.ExportedTClkOutputTerminal, value);
             }
         }
 
@@ -302,13 +302,13 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             get
             {
                 CheckForOwner();
-                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, 13);
+                return TClockImpl.GetStringAttribute(Device.Handle, string.Empty, AttributeIds.SyncPulseSenderSyncPulseSource);
             }
             set
             {
                 CheckForOwner();
                 CheckForNull(value);
-                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, 13, value);
+                TClockImpl.SetStringAttribute(Device.Handle, string.Empty, AttributeIds.SyncPulseSenderSyncPulseSource, value);
             }
         }
 
@@ -345,7 +345,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             CheckForOwner();
             // The channel name selects which script trigger to read; it is passed to the driver
             // unchecked.
-            return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, channelName, 5));
+            return MapHandleToObject(TClockImpl.GetSessionAttribute(Device.Handle, channelName, AttributeIds.ScriptTriggerMaster));
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             {
                 throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
             }
-            TClockImpl.SetSessionAttribute(Device.Handle, channelName, 5, scriptTriggerMaster.Handle);
+            TClockImpl.SetSessionAttribute(Device.Handle, channelName, AttributeIds.ScriptTriggerMaster, scriptTriggerMaster.Handle);
         }
 
         /// <summary>
