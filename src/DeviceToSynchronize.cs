@@ -37,7 +37,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // construction.
             if (device == null)
             {
-                throw Restricted.ExceptionBuilderBase.ArgumentNull(ExceptionBuilder.GetCompleteErrorDescription("Valid TClockSynchronizable Device has to be passed"));
+                throw Restricted.ExceptionBuilderBase.ArgumentNull(ExceptionBuilder.GetCompleteErrorDescription(ExceptionBuilder.ValidDeviceNotPassed));
             }
             _device = device;
             _owner = null;
@@ -60,7 +60,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 // collection search.
                 if (value == null)
                 {
-                    throw Restricted.ExceptionBuilderBase.InvalidOperation(ExceptionBuilder.GetCompleteErrorDescription("Valid TClockSynchronizable Device has to be passed"));
+                    throw Restricted.ExceptionBuilderBase.InvalidOperation(ExceptionBuilder.GetCompleteErrorDescription(ExceptionBuilder.ValidDeviceNotPassed));
                 }
                 _device = value;
             }
@@ -162,7 +162,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 // rejected before the session attribute is written.
                 if (MapHandleToObject(value.Handle.Handle) == null)
                 {
-                    throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
+                    throw ExceptionBuilder.ThrowModularInstrumentsException(ExceptionBuilder.MasterTriggerNotPresent);
                 }
                 TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.StartTriggerMaster, value.Handle);
             }
@@ -184,7 +184,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 CheckForNull(value);
                 if (MapHandleToObject(value.Handle.Handle) == null)
                 {
-                    throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
+                    throw ExceptionBuilder.ThrowModularInstrumentsException(ExceptionBuilder.MasterTriggerNotPresent);
                 }
                 TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.PauseTriggerMaster, value.Handle);
             }
@@ -206,7 +206,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 CheckForNull(value);
                 if (MapHandleToObject(value.Handle.Handle) == null)
                 {
-                    throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
+                    throw ExceptionBuilder.ThrowModularInstrumentsException(ExceptionBuilder.MasterTriggerNotPresent);
                 }
                 TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.ReferenceTriggerMaster, value.Handle);
             }
@@ -228,7 +228,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 CheckForNull(value);
                 if (MapHandleToObject(value.Handle.Handle) == null)
                 {
-                    throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
+                    throw ExceptionBuilder.ThrowModularInstrumentsException(ExceptionBuilder.MasterTriggerNotPresent);
                 }
                 TClockImpl.SetSessionAttribute(Device.Handle, string.Empty, AttributeIds.SequencerFlagMaster, value.Handle);
             }
@@ -361,7 +361,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // be in the owner's collection.
             if (MapHandleToObject(scriptTriggerMaster.Handle.Handle) == null)
             {
-                throw ExceptionBuilder.ThrowModularInstrumentsException("The master device is not present in the list of devices to be synchronized");
+                throw ExceptionBuilder.ThrowModularInstrumentsException(ExceptionBuilder.MasterTriggerNotPresent);
             }
             TClockImpl.SetSessionAttribute(Device.Handle, channelName, AttributeIds.ScriptTriggerMaster, scriptTriggerMaster.Handle);
         }
@@ -386,7 +386,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             if (value == null)
             {
-                throw Restricted.ExceptionBuilderBase.ArgumentNull("Value", ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw Restricted.ExceptionBuilderBase.ArgumentNull("Value", ExceptionBuilder.GetCompleteErrorDescription(ExceptionBuilder.NullNotValidValue));
             }
         }
         /// <summary>
@@ -415,7 +415,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             if (_owner == null)
             {
-                throw Restricted.ExceptionBuilderBase.InvalidOperation(ExceptionBuilder.GetCompleteErrorDescription("This device is not part of a TClock Object"));
+                throw Restricted.ExceptionBuilderBase.InvalidOperation(ExceptionBuilder.GetCompleteErrorDescription(ExceptionBuilder.DeviceDoesNotBelongToTClock));
             }
         }
         #endregion

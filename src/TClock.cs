@@ -33,7 +33,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // IsDone later refuses.
             if (devices == null)
             {
-                throw Restricted.ExceptionBuilderBase.ArgumentNull("devices", ExceptionBuilder.GetCompleteErrorDescription("There must be atleast one device to synchronize"));
+                throw Restricted.ExceptionBuilderBase.ArgumentNull("devices", ExceptionBuilder.GetCompleteErrorDescription(ExceptionBuilder.DevicesCollectionNull));
             }
 
             // Each device is wrapped separately; a null entry throws from the DeviceToSynchronize

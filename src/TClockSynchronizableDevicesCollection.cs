@@ -77,7 +77,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             {
                 if (null == device)
                 {
-                    throw ExceptionBuilderBase.ArgumentNull("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                    throw ExceptionBuilderBase.ArgumentNull("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
                 }
 
                 // Lookup goes by device reference, and the stored wrapper itself is returned, not
@@ -86,7 +86,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
 
                 if (-1 == index)
                 {
-                    throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(device + " device is not present in the list of devices to be synchronized"));
+                    throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(device + Internal.ExceptionBuilder.DeviceNotPresent));
                 }
 
                 return (DeviceToSynchronize)_deviceCollection[index];
@@ -158,14 +158,14 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             if (null == device)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             // Duplicates are judged by the wrapped Device reference, so a second wrapper around an
             // already-listed device is refused.
             if (this.Contains(device))
             {
-                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
+                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.DeviceAddedTwice));
             }
 
             // The element takes this collection's owner before it is stored, so anything reached
@@ -199,19 +199,19 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // collection unchanged and no CollectionChanged raised.
             if (null == device)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             for (int i = 0; i < device.Length; i++)
             {
                 if (null == device[i])
                 {
-                    throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("The DeviceToSynchronize Object in the collection is null, index :" + i));
+                    throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.InvalidDeviceToSynchronizeWithinCollection + i));
                 }
 
                 if (this.Contains(device[i]) || 0 <= Array.FindIndex(device, 0, i, delegate(DeviceToSynchronize other) { return other.Device == device[i].Device; }))
                 {
-                    throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
+                    throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.DeviceAddedTwice));
                 }
             }
 
@@ -242,12 +242,12 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             if (null == device)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             if (this.Contains(device))
             {
-                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
+                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.DeviceAddedTwice));
             }
 
             // The device is wrapped in a new DeviceToSynchronize, and the wrapper, not the device
@@ -279,19 +279,19 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // repeated device is rejected before the collection is touched.
             if (null == device)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             for (int i = 0; i < device.Length; i++)
             {
                 if (null == device[i])
                 {
-                    throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("The ITClockSynchronizable Device in the collection is null, index :" + i));
+                    throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.InvalidITClockSynchronizableWithinCollection + i));
                 }
 
                 if (this.Contains(device[i]) || 0 <= Array.FindIndex(device, 0, i, delegate(ITClockSynchronizableDevice other) { return other == device[i]; }))
                 {
-                    throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
+                    throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.DeviceAddedTwice));
                 }
             }
 
@@ -309,7 +309,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // matches its type.
             if (value == null)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             int index;
@@ -324,7 +324,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             else
             {
                 index = -1;
-                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription("Argument is not valid"));
+                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.ArgumentNotValid));
             }
 
             return index;
@@ -348,7 +348,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             if (null == device)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             // A wrapper different from the stored one still removes the entry if it wraps the same
@@ -357,7 +357,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
 
             if (-1 == index)
             {
-                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(device + " device is not present in the list of devices to be synchronized"));
+                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(device + Internal.ExceptionBuilder.DeviceNotPresent));
             }
 
             // Only the first match is removed, and since Add refuses duplicates there is at most
@@ -383,14 +383,14 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             if (null == device)
             {
-                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription("Null is not a valid value"));
+                throw ExceptionBuilderBase.ArgumentNull(Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.NullNotValidValue));
             }
 
             int index = this.GetIndexOfDevice(device);
 
             if (-1 == index)
             {
-                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(device + " device is not present in the list of devices to be synchronized"));
+                throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(device + Internal.ExceptionBuilder.DeviceNotPresent));
             }
 
             _deviceCollection.RemoveAt(index);
@@ -412,7 +412,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
 
             else if (value.GetType().Equals(typeof(DeviceToSynchronize))) { this.Remove(value as DeviceToSynchronize); }
 
-            else throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription("Argument is not valid"));
+            else throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.ArgumentNotValid));
         }
 
         [SecuritySafeCritical]
@@ -667,7 +667,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 }
                 else
                 {
-                    throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription("Argument is not valid"));
+                    throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.ArgumentNotValid));
                 }
             }
 
@@ -708,7 +708,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
                 this.Insert(index, value as ITClockSynchronizableDevice);
             }
 
-            else throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription("Argument is not valid"));
+            else throw ExceptionBuilderBase.InvalidArgument("value", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.ArgumentNotValid));
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -726,7 +726,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
 
             if (this.Contains(deviceToSynchronize))
             {
-                throw ExceptionBuilderBase.InvalidArgument("deviceToSynchronize", Internal.ExceptionBuilder.GetCompleteErrorDescription("The Device has already been added to the collection"));
+                throw ExceptionBuilderBase.InvalidArgument("deviceToSynchronize", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.DeviceAddedTwice));
             }
 
             // As in Add, the element takes this collection's owner before it is stored.
