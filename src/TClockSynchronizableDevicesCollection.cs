@@ -323,7 +323,6 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             }
             else
             {
-                index = -1;
                 throw ExceptionBuilderBase.InvalidArgument("device", Internal.ExceptionBuilder.GetCompleteErrorDescription(Internal.ExceptionBuilder.ArgumentNotValid));
             }
 
@@ -784,7 +783,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             {
                 for (int i = 0; i < _deviceCollection.Count; i++)
                 {
-                    if ((object)(_deviceCollection[i] as DeviceToSynchronize).Device == (object)device.Device)
+                    if ((_deviceCollection[i] as DeviceToSynchronize).Device == device.Device)
                         return i;
                 }
             }
@@ -801,7 +800,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         {
             for (int i = 0; i < _deviceCollection.Count; i++)
             {
-                if ((object)(_deviceCollection[i] as DeviceToSynchronize).Device == (object)device)
+                if ((_deviceCollection[i] as DeviceToSynchronize).Device == device)
                     return i;
             }
 

@@ -2,9 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-using NationalInstruments.ModularInstruments.SystemServices.TimingServices;
-using NationalInstruments.ModularInstruments.SystemServices.TimingServices.Internal;
-
 namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices.Internal
 {
     /// <summary>
