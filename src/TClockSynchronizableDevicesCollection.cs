@@ -96,7 +96,7 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         /// <summary>
         /// Gets a DeviceToSynchronize element from the TClockSynchronizableDevicesCollection using the specified index.
         /// </summary>
-        /// <param name="device">
+        /// <param name="index">
         /// The zero-based index of the DeviceToSynchronize element to be obtained.
         /// </param>
         /// <returns>
@@ -106,15 +106,15 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
         /// The value of index is invalid.-or-The collection is Empty
         /// </exception>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public DeviceToSynchronize this[int device]
+        public DeviceToSynchronize this[int index]
         {
             [SecurityCritical]
             get
             {
                 // Bounds are checked here so an invalid index throws the collection's own
                 // IndexOutOfRange error rather than the inner list's exception.
-                this.CheckIndex(device);
-                return (DeviceToSynchronize)((IList)this)[device];
+                this.CheckIndex(index);
+                return (DeviceToSynchronize)((IList)this)[index];
             }
         }
 
@@ -171,11 +171,11 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // The element takes this collection's owner before it is stored, so anything reached
             // through the list already carries the owner.
             device.Owner = Owner;
-            int positionFlag = _deviceCollection.Add(device);
+            int index = _deviceCollection.Add(device);
 
             this.OnCollectionChanged();
 
-            return positionFlag;
+            return index;
         }
         
         /// <summary>
@@ -254,11 +254,11 @@ namespace NationalInstruments.ModularInstruments.SystemServices.TimingServices
             // itself, is what gets stored and returned by the indexers.
             DeviceToSynchronize deviceToAdd = new DeviceToSynchronize(device);
             deviceToAdd.Owner = Owner;
-            int positionFlag = _deviceCollection.Add(deviceToAdd);
+            int index = _deviceCollection.Add(deviceToAdd);
 
             this.OnCollectionChanged();
 
-            return positionFlag;
+            return index;
         }
 
         /// <summary>
